@@ -66,9 +66,10 @@ namespace KNmROPCRBD
         }
 
         /// <summary>
-        /// Retries once after a reconnect on CommunicationException or TimeoutException. If the
-        /// retry itself fails, that exception leaves the catch block as it is, not wrapped in a
-        /// COMException.
+        /// Retries once after a reconnect on CommunicationException. If the retry itself fails, that
+        /// exception leaves the catch block as it is, not wrapped in a COMException. After a
+        /// TimeoutException the server may have applied the delta, so it reconnects and throws
+        /// rather than sending it again.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount,
             ref object OwnerData)
@@ -100,10 +101,7 @@ namespace KNmROPCRBD
             catch (TimeoutException Time)
             {
                 InicializaServer();
-                obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount,
-                                                     ref OwnerData);
-                if (obj == null) { return DBNull.Value; }
-                else { return obj; }
+                throw new System.Runtime.InteropServices.COMException(Time.GetType().FullName + Message);
             }
             catch (Exception Exec)
             {
@@ -327,13 +325,14 @@ namespace KNmROPCRBD
         }
 
         /// <summary>
-        /// Stores both values so InicializaServer can rebuild the channel later. Each call replaces
-        /// com without closing the previous channel.
+        /// Stores both values so InicializaServer can rebuild the channel later. Each call aborts
+        /// the previous channel, often faulted, before replacing com.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) { (com as IClientChannel).Abort(); }
             com = new ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
         }
 
@@ -542,8 +541,9 @@ namespace KNmROPCRBD
         }
 
         /// <summary>
-        /// Retries once after a reconnect on both CommunicationException and TimeoutException. The
-        /// input is cast again because the variables in the try block are out of scope here.
+        /// Retries once after a reconnect on CommunicationException. The input is cast again because
+        /// the variables in the try block are out of scope here. After a TimeoutException the server
+        /// may have run the statement, so it reconnects and throws rather than sending it again.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -571,11 +571,7 @@ namespace KNmROPCRBD
             catch (TimeoutException Time)
             {
                 InicializaServer();
-                Object[] aDATA_ENTRADA = (Object[])pDataIN;
-                Object[] aDATA_SALIDA;
-                int iRes = com.EjecutarSQL(aDATA_ENTRADA, out aDATA_SALIDA, out pStError);
-                pDataOUT = aDATA_SALIDA;
-                return iRes;
+                throw new System.Runtime.InteropServices.COMException(Time.GetType().FullName + Message);
             }
             catch (Exception Exec)
             {
@@ -588,8 +584,8 @@ namespace KNmROPCRBD
         }
 
         /// <summary>
-        /// A faulted WCF channel throws if Close is called, so it is aborted instead. Only the
-        /// current channel is released, not ones replaced earlier by Set_Appserver.
+        /// A faulted WCF channel throws if Close is called, so it is aborted instead. Channels
+        /// replaced earlier were already aborted by Set_Appserver.
         /// </summary>
         public void Dispose()
         {

@@ -143,6 +143,10 @@ namespace KNmROPCRBD.Tests
             Assert.Equal("Sentencia vacía", error);
         }
 
+        /// <summary>
+        /// Under Mono the first call on a lost connection times out, so the writes must throw there
+        /// and not be sent again, while the channel is rebuilt for the next call.
+        /// </summary>
         [Fact]
         public void ReconnectsAndReplaysTheLogin()
         {
@@ -152,9 +156,11 @@ namespace KNmROPCRBD.Tests
             Object parametros = DBNull.Value;
             Assert.Equal(new byte[] { 9 }, cliente.AS_GetRecords("Reconexion", -1, out cuenta, 0, "", ref parametros, ref owner));
             PerderConexion();
-            Assert.Equal(DBNull.Value, cliente.AS_ApplyUpdates("Reconexion", new byte[] { 10 }, 0, out cuenta, ref owner));
+            Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => cliente.AS_ApplyUpdates("Reconexion", new byte[] { 10 }, 0, out cuenta, ref owner)).Message);
+            Assert.Equal(new byte[] { 9 }, cliente.AS_GetRecords("Reconexion", -1, out cuenta, 0, "", ref parametros, ref owner));
             PerderConexion();
-            Assert.Equal(0, cliente.EjecutarSQL(new Object[] { "SELECT 1" }, out salida, out error));
+            Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => cliente.EjecutarSQL(new Object[] { "SELECT 1" }, out salida, out error)).Message);
+            Assert.Contains("Reconexion", (string)cliente.AS_GetProviderNames());
         }
 
         [Fact]
