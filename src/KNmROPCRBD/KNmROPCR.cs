@@ -15,7 +15,7 @@ namespace KNmROPCRBD
     [ComVisible(true)]
     public interface IKNmROPCR
     {
-       void Set_Appserver(string valueA, string valueB);        
+       void Set_Appserver(string pStServidor, string pStPuerto);        
        int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
       int Generic(Object pDataIN,out Object pDataOUT) ;
        DateTime BuscarFechaServidor();
@@ -47,8 +47,8 @@ namespace KNmROPCRBD
         Object g_data_in;
         Object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_Servidor;
+        string g_Puerto;
 
         /// <summary>
         /// Reconnects by building a fresh channel from the last Set_Appserver arguments and
@@ -60,7 +60,7 @@ namespace KNmROPCRBD
         private void InicializaServer()
         {
             
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Servidor, g_Puerto);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
@@ -328,12 +328,12 @@ namespace KNmROPCRBD
         /// Stores both values so InicializaServer can rebuild the channel later. Each call aborts
         /// the previous channel, often faulted, before replacing com.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_Servidor = pStServidor;
+            g_Puerto = pStPuerto;
             if (com != null) { (com as IClientChannel).Abort(); }
-            com = new ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IAppServerService>(pStServidor, pStPuerto).Channel;
         }
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
