@@ -1,5 +1,4 @@
 using System;
-using System.Net.Security;  
 using KactusDiscovery;
 using System.ServiceModel;
 using System.Runtime.InteropServices;
@@ -128,7 +127,6 @@ namespace KNmROPCRBD
             Object[] aDATA_ENTRADA;
             if ((Params is Object[]) && !(Params is DBNull))
             {
-                Params = (Object[])Params;
                 aDATA_ENTRADA = (Object[])Params;
             }
             else
@@ -494,8 +492,7 @@ namespace KNmROPCRBD
                 // The cast is inside the try, so a non-array argument surfaces as a COMException
                 // through the general catch.
                 Object[] aDATA_ENTRADA = (Object[])pDataIN;
-                int iRes = com.GenerarRMT(aDATA_ENTRADA);
-                return iRes;
+                return com.GenerarRMT(aDATA_ENTRADA);
             }
             catch (FaultException Fault)
             {
